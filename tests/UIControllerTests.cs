@@ -86,12 +86,14 @@ public class UIControllerTests {
         Assert.Equal(new[] { "MenuPanel" }, ShownPanels());
     }
 
+    string DayLabel(int slot) => ui.JarPanel.GetChild(slot).Find("NumberText").GetComponent<TMPro.TextMeshProUGUI>().text;
+
     [Fact]
     public void StreakContinuesNextDayRestartsWhenLateAndOpensTheNextBatchAfterDayNine() {
         StartAfterClaim(1, 2, 0);
         Assert.Equal(new[] { false, false, true, false, false, false, false, false, false },
             Enumerable.Range(0, 9).Select(a => ui.JarPanel.GetChild(a).GetComponent<UnityEngine.UI.Button>().interactable));
-        Assert.Equal("Day 9", ui.JarPanel.GetChild(8).Find("NumberText").GetComponent<TMPro.TextMeshProUGUI>().text);
+        Assert.Equal("Day 9", DayLabel(8));
         Assert.Equal("15", ui.JarPanel.GetChild(1).Find("Reward").GetComponent<UnityEngine.UI.Text>().text);
         Assert.True(ui.JarPanel.GetChild(1).Find("Reward").gameObject.activeSelf);
         Assert.False(ui.JarPanel.GetChild(2).Find("Reward").gameObject.activeSelf);
@@ -101,13 +103,13 @@ public class UIControllerTests {
         NewPreferences();
         StartAfterClaim(2, 5, 1);
         Assert.True(ui.JarPanel.GetChild(0).GetComponent<UnityEngine.UI.Button>().interactable);
-        Assert.Equal("Day 1", ui.JarPanel.GetChild(0).Find("NumberText").GetComponent<TMPro.TextMeshProUGUI>().text);
+        Assert.Equal("Day 1", DayLabel(0));
         Play("CollectAllCoins");
         Assert.Equal("+10", ui.AddCoinsText.text);
 
         NewPreferences();
         StartAfterClaim(1, 9, 0);
-        Assert.Equal("Day 10", ui.JarPanel.GetChild(0).Find("NumberText").GetComponent<TMPro.TextMeshProUGUI>().text);
+        Assert.Equal("Day 10", DayLabel(0));
         Play("CollectAllCoins");
         Assert.Equal("+55", ui.AddCoinsText.text);
     }
