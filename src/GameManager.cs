@@ -20,7 +20,7 @@ public class GameManager : MonoBehaviour {
     public int LevelIndex;
     void Awake() {
         instance = this;
-        // UIController saves "Coins" coin by coin as they are collected.
+        // UIController saves "Coins" coin by coin as they are collected, and after an ad's reward.
         totalPoints = PlayerPrefs.GetInt("Coins");
     }
     public void SetIndex(int index) {

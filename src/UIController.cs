@@ -818,6 +818,7 @@ public class UIController : MonoBehaviour {
                 GetReward();
                 GameManager.totalPoints += 25;
                 scoreMain.text = GameManager.totalPoints.ToString();
+                PlayerPrefs.SetInt("Coins", GameManager.totalPoints);
                 break;
             case ShowResult.Failed:
                 break;

@@ -279,6 +279,8 @@ public class UIControllerTests {
         Play("WatchAd");
         Assert.Equal(25, GameManager.totalPoints);
         Assert.Equal(1, Printed("Ad: rewardedVideo"));
+        Start();
+        Assert.Equal("25", ui.scoreMain.text);
     }
 
     [Fact]
