@@ -61,7 +61,7 @@ public class UIController : MonoBehaviour {
     }
     public void Start() {
         if (PlayerPrefs.HasKey("RewardTime")) {
-            RewardTime = System.DateTime.Parse(PlayerPrefs.GetString("RewardTime"));
+            RewardTime = System.DateTime.Parse(PlayerPrefs.GetString("RewardTime"), System.Globalization.CultureInfo.InvariantCulture);
             ConsecutiveDays = PlayerPrefs.GetInt("Days");
             RewardBatch = PlayerPrefs.GetInt("RewardBatch");
         }
@@ -158,9 +158,9 @@ public class UIController : MonoBehaviour {
                 RewardBatch++;
             }
             RewardTime = System.DateTime.Now.Date.AddDays(1);
-            // The time is saved with the current culture's format and read back in Start with
-            // DateTime.Parse under the same culture.
-            PlayerPrefs.SetString("RewardTime", RewardTime.ToString());
+            // The time is saved in the invariant culture's format and read back in Start under the
+            // same culture, so a change of the device's region does not break it.
+            PlayerPrefs.SetString("RewardTime", RewardTime.ToString(System.Globalization.CultureInfo.InvariantCulture));
             PlayerPrefs.SetInt("Days", ConsecutiveDays);
             PlayerPrefs.SetInt("RewardBatch", RewardBatch);
             if(ConsecutiveDays > 0)

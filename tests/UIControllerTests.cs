@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -35,7 +36,7 @@ public class UIControllerTests {
 
     /// <summary>Starts with the streak as a claim made the given days ago left it.</summary>
     void StartAfterClaim(int daysAgo, int days, int batch) {
-        PlayerPrefs.SetString("RewardTime", DateTime.Today.AddDays(1 - daysAgo).ToString());
+        PlayerPrefs.SetString("RewardTime", DateTime.Today.AddDays(1 - daysAgo).ToString(CultureInfo.InvariantCulture));
         PlayerPrefs.SetInt("Days", days);
         PlayerPrefs.SetInt("RewardBatch", batch);
         Start();
@@ -70,6 +71,8 @@ public class UIControllerTests {
 
     [Fact]
     public void FirstMenuFrameShowsTodaysChestAndOpeningItCreditsTheCoinsOneByOne() {
+        CultureInfo region = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("ko-KR");
         Start();
         Assert.Equal(new[] { "DailyRewardPanel" }, ShownPanels());
         Play("OpenCollect", "wait 3");
@@ -83,6 +86,11 @@ public class UIControllerTests {
         Assert.Equal(10, GameManager.totalPoints);
         Assert.Equal(10, saved.Max());
         Assert.Equal("10", ui.scoreMain.text);
+        Assert.Equal(new[] { "MenuPanel" }, ShownPanels());
+        // The device's region changes before the next start: today's claim still stands.
+        CultureInfo.CurrentCulture = new CultureInfo("en-US");
+        Start();
+        CultureInfo.CurrentCulture = region;
         Assert.Equal(new[] { "MenuPanel" }, ShownPanels());
     }
 
