@@ -855,7 +855,8 @@ public class UIController : MonoBehaviour {
                 GameManager.UserName = PlayerPrefs.GetString("name");
                 GameManager.UserID = Social.Active.localUser.id;
                 Texture2D x = Social.Active.localUser.image;
-                GameManager.UserImage = Sprite.Create(x, new Rect(0, 0, x.width, x.height), Vector2.zero);
+                if (x != null)
+                    GameManager.UserImage = Sprite.Create(x, new Rect(0, 0, x.width, x.height), Vector2.zero);
             }
             else {
                 signoutGO.SetActive(false);
