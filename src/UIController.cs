@@ -287,8 +287,8 @@ public class UIController : MonoBehaviour {
             Invoke("PlayCollectSound", 2);
             foreach (GameObject Coin in CoinList) {
                 LeanTween.move(Coin, new Vector3(UnityEngine.Random.Range(-200, 200), UnityEngine.Random.Range(-200, 200)), 0.5f).setOnComplete(() => {
-                    float Sped = UnityEngine.Random.Range(0.5f, 1.5f);
-                    LeanTween.move(Coin, scoreMain.transform.position, Sped).setOnComplete(() => {
+                    float FlightTime = UnityEngine.Random.Range(0.5f, 1.5f);
+                    LeanTween.move(Coin, scoreMain.transform.position, FlightTime).setOnComplete(() => {
                         Destroy(Coin);
                         GameManager.totalPoints++;
                         scoreMain.text = GameManager.totalPoints.ToString();
@@ -334,14 +334,14 @@ public class UIController : MonoBehaviour {
         {
             JarPanel.GetChild(a).Find("Chest").GetComponent<Image>().sprite = ChestOpen;
             
-            RectTransform Rectic = JarPanel.GetChild(a).Find("Reward").GetComponent<RectTransform>();
+            RectTransform RewardRect = JarPanel.GetChild(a).Find("Reward").GetComponent<RectTransform>();
             // A collected slot a shows (2 + a + batch * 9) * 5, the amount that day paid. For
             // example, slot 0 of batch 0 shows 10.
-            Rectic.GetComponent<Text>().text = ((2 + a + RewardBatch * 9) * 5).ToString();
-            Rectic.GetComponent<Text>().fontSize = 30;
-            Rectic.anchoredPosition = Vector3.zero;
-            Rectic.gameObject.SetActive(true);
-            Rectic.GetChild(0).gameObject.SetActive(true);
+            RewardRect.GetComponent<Text>().text = ((2 + a + RewardBatch * 9) * 5).ToString();
+            RewardRect.GetComponent<Text>().fontSize = 30;
+            RewardRect.anchoredPosition = Vector3.zero;
+            RewardRect.gameObject.SetActive(true);
+            RewardRect.GetChild(0).gameObject.SetActive(true);
         }
         // Today's reward is (day + 1 + batch * 9) * 5. For example, day 3 of batch 0 gives 20 and
         // day 1 of batch 1 gives 55. This matches the past-slot formula at slot a = day - 1.
@@ -854,9 +854,9 @@ public class UIController : MonoBehaviour {
                 PlayerPrefs.SetString("name", Social.Active.localUser.userName);
                 GameManager.UserName = PlayerPrefs.GetString("name");
                 GameManager.UserID = Social.Active.localUser.id;
-                Texture2D x = Social.Active.localUser.image;
-                if (x != null)
-                    GameManager.UserImage = Sprite.Create(x, new Rect(0, 0, x.width, x.height), Vector2.zero);
+                Texture2D UserTexture = Social.Active.localUser.image;
+                if (UserTexture != null)
+                    GameManager.UserImage = Sprite.Create(UserTexture, new Rect(0, 0, UserTexture.width, UserTexture.height), Vector2.zero);
             }
             else {
                 signoutGO.SetActive(false);
