@@ -232,11 +232,11 @@ public class UIController : MonoBehaviour {
         AdfailedPanel.SetActive(true);
         CloseAdBar();
         // The failure notice hides itself after 4 s, the same as the reward notice.
-        Invoke("TurnOffFaield", 4.0f);
+        Invoke("TurnOffFailed", 4.0f);
 
 
     }
-    void TurnOffFaield()
+    void TurnOffFailed()
     {
         AdfailedPanel.SetActive(false);
     }
